@@ -110,7 +110,7 @@ public class PrestashopApiClient : IPrestashopApiClient
         var resourceInfo = ResourceOf<T>();
         using var request = CreateRequest(HttpMethod.Post, connection, resourceInfo.ResourceName,
             (query ?? new PrestashopQuery()).ToQueryString(connection.ShopId));
-        request.Content = XmlContent(PrestashopXml.WriteResource(resource, resourceInfo.NodeName, forUpdate: false));
+        request.Content = XmlContent(PrestashopXml.WriteResource(resource, resourceInfo.NodeName, includeId: false));
 
         var response = await SendAsync(request, ct);
         return await ReadWriteAnswerAsync<T>(connection, response, resourceInfo, knownId: null, query, ct);
@@ -130,7 +130,7 @@ public class PrestashopApiClient : IPrestashopApiClient
         var resourceInfo = ResourceOf<T>();
         using var request = CreateRequest(HttpMethod.Put, connection, $"{resourceInfo.ResourceName}/{resource.Id}",
             (query ?? new PrestashopQuery()).ToQueryString(connection.ShopId));
-        request.Content = XmlContent(PrestashopXml.WriteResource(resource, resourceInfo.NodeName, forUpdate: true));
+        request.Content = XmlContent(PrestashopXml.WriteResource(resource, resourceInfo.NodeName, includeId: true));
 
         var response = await SendAsync(request, ct);
         return await ReadWriteAnswerAsync<T>(connection, response, resourceInfo, knownId: resource.Id, query, ct);
