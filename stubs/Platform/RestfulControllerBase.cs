@@ -52,6 +52,6 @@ public abstract class RestfulControllerBase<TController> : ControllerBase
         }
 
         _logger.LogError(e, "Unhandled error in {Controller}.", typeof(TController).Name);
-        return StatusCode(500, new { message = "Internal server error." });
+        return StatusCode(500, new { message = "Wystąpił nieoczekiwany błąd serwera." });
     }
 }

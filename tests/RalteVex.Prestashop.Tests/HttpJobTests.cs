@@ -88,9 +88,7 @@ public class HttpJobTests : IDisposable
     public async Task SaveSettingsRefusesAnAddressOutsideTheAllowList()
     {
         using var host = _host.WithWebHostBuilder(b => b.UseSetting("Prestashop:AllowedShopUrls:0", "https://sklep.pl"));
-        var client = host.CreateClient();
-        client.DefaultRequestHeaders.Add("X-User-Id", ExampleHost.UserId.ToString());
-        client.DefaultRequestHeaders.Add("X-User-Roles", "PlatformOperator");
+        var client = ExampleHost.SignedIn(host.CreateClient(), "PlatformOperator");
 
         var refused = await ExampleHost.SaveAsync(client, ValidSettings("https://inny.pl"));
         Assert.Equal(HttpStatusCode.BadRequest, refused.StatusCode);
@@ -146,9 +144,7 @@ public class HttpJobTests : IDisposable
     public async Task ControllersWantASignedInOperator()
     {
         var anonymous = _host.CreateClient();
-        var user = _host.CreateClient();
-        user.DefaultRequestHeaders.Add("X-User-Id", ExampleHost.UserId.ToString());
-        user.DefaultRequestHeaders.Add("X-User-Roles", "Reader");
+        var user = ExampleHost.SignedIn(_host.CreateClient(), "Reader");
 
         Assert.Equal(HttpStatusCode.Unauthorized, (await anonymous.GetAsync(Settings)).StatusCode);
         Assert.Equal(HttpStatusCode.Forbidden, (await user.GetAsync(Settings)).StatusCode);

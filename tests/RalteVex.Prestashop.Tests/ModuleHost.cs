@@ -59,11 +59,12 @@ public class ExampleHost : WebApplicationFactory<Program>
 
     private readonly string _database = Path.Combine(Path.GetTempPath(), $"prestashop-{Guid.NewGuid():N}.db");
 
-    public HttpClient Operator()
+    public HttpClient Operator() => SignedIn(CreateClient(), "Reader, PlatformOperator");
+
+    public static HttpClient SignedIn(HttpClient client, string roles)
     {
-        var client = CreateClient();
         client.DefaultRequestHeaders.Add("X-User-Id", UserId.ToString());
-        client.DefaultRequestHeaders.Add("X-User-Roles", "Reader, PlatformOperator");
+        client.DefaultRequestHeaders.Add("X-User-Roles", roles);
         return client;
     }
 
