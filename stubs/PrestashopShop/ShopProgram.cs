@@ -40,6 +40,14 @@ public static class ShopProgram
                 return;
             }
 
+            // The first segment after /api/ names the resource; one outside Shop:Resources answers 401.
+            string[] segments = context.Request.Path.Value?.Split('/', StringSplitOptions.RemoveEmptyEntries) ?? [];
+            if (segments is ["api", var resource, ..] && !resources.Contains(resource))
+            {
+                await Error(401, $"The key has no permission for the resource {resource}.").ExecuteAsync(context);
+                return;
+            }
+
             try
             {
                 await next();
@@ -58,11 +66,6 @@ public static class ShopProgram
 
         app.MapGet("/api/images/products/{productId:int}/{imageId:int}", (int productId, int imageId) =>
         {
-            if (!resources.Contains("images"))
-            {
-                return Denied("images");
-            }
-
             foreach (var (extension, contentType) in new[] { ("jpg", "image/jpeg"), ("png", "image/png") })
             {
                 string path = Path.Combine(imagesPath, productId.ToString(), $"{imageId}.{extension}");
@@ -77,11 +80,6 @@ public static class ShopProgram
 
         app.MapGet("/api/{resource}", (string resource, HttpRequest request) =>
         {
-            if (!resources.Contains(resource))
-            {
-                return Denied(resource);
-            }
-
             var records = ShopQuery.Apply(store.All(resource), request.Query).ToList();
             return records.Count == 0
                 ? Json(new JsonArray(), 200)
@@ -89,17 +87,11 @@ public static class ShopProgram
         });
 
         app.MapGet("/api/{resource}/{id:int}", (string resource, int id, HttpRequest request) =>
-            !resources.Contains(resource) ? Denied(resource)
-            : store.Find(resource, id) is { } found ? Record(found.Node, ShopQuery.Display(found.Record, request.Query), 200)
+            store.Find(resource, id) is { } found ? Record(found.Node, ShopQuery.Display(found.Record, request.Query), 200)
             : NotFound(resource, id));
 
         app.MapPost("/api/{resource}", async (string resource, HttpRequest request) =>
         {
-            if (!resources.Contains(resource))
-            {
-                return Denied(resource);
-            }
-
             var node = await ReadBodyAsync(request);
             return Record(node.Name.LocalName, store.Create(resource, node.Name.LocalName, ShopStore.ReadFields(node)), 201);
         });
@@ -110,19 +102,12 @@ public static class ShopProgram
             WriteAsync(resource, id, request, merge: true));
 
         app.MapDelete("/api/{resource}/{id:int}", (string resource, int id) =>
-            !resources.Contains(resource) ? Denied(resource)
-            : store.Delete(resource, id) ? Results.Ok()
-            : NotFound(resource, id));
+            store.Delete(resource, id) ? Results.Ok() : NotFound(resource, id));
 
         return app;
 
         async Task<IResult> WriteAsync(string resource, int id, HttpRequest request, bool merge)
         {
-            if (!resources.Contains(resource))
-            {
-                return Denied(resource);
-            }
-
             var node = await ReadBodyAsync(request);
             var record = store.Write(resource, id, node.Name.LocalName, ShopStore.ReadFields(node), merge);
             return record == null ? NotFound(resource, id) : Record(node.Name.LocalName, record, 200);
@@ -165,9 +150,6 @@ public static class ShopProgram
 
     private static IResult Json(JsonNode json, int statusCode) =>
         Results.Content(json.ToJsonString(), "application/json", Encoding.UTF8, statusCode);
-
-    private static IResult Denied(string resource) =>
-        Error(401, $"The key has no permission for the resource {resource}.");
 
     private static IResult NotFound(string resource, int id) =>
         Error(404, $"No {resource} with id {id}.");

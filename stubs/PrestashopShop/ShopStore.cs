@@ -19,21 +19,25 @@ public class ShopStore
         var fields = new JsonObject();
         foreach (var element in node.Elements().Where(e => e.Name.LocalName != "id"))
         {
-            fields[element.Name.LocalName] = element.Name.LocalName == "associations"
-                ? new JsonObject(element.Elements().Select(list => Field(list.Name.LocalName,
-                    new JsonArray(list.Elements().Select(item => (JsonNode?)new JsonObject(
-                        item.Elements().Select(value => Field(value.Name.LocalName, value.Value)))).ToArray()))))
-                : element.Elements("language").Any()
-                    ? new JsonArray(element.Elements("language").Select(language => (JsonNode?)new JsonObject
-                    {
-                        ["id"] = (string?)language.Attribute("id") ?? "",
-                        ["value"] = language.Value
-                    }).ToArray())
-                    : element.Value;
+            fields[element.Name.LocalName] = element.Name.LocalName == "associations" ? ReadAssociations(element) : ReadValue(element);
         }
 
         return fields;
     }
+
+    private static JsonObject ReadAssociations(XElement associations) =>
+        new(associations.Elements().Select(list => Field(list.Name.LocalName, new JsonArray(list.Elements()
+            .Select(item => (JsonNode?)new JsonObject(item.Elements().Select(value => Field(value.Name.LocalName, value.Value))))
+            .ToArray()))));
+
+    private static JsonNode ReadValue(XElement element) =>
+        element.Elements("language").Any()
+            ? new JsonArray(element.Elements("language").Select(language => (JsonNode?)new JsonObject
+            {
+                ["id"] = (string?)language.Attribute("id") ?? "",
+                ["value"] = language.Value
+            }).ToArray())
+            : JsonValue.Create(element.Value);
 
     public List<JsonObject> All(string resource)
     {
