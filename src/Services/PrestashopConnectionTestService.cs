@@ -23,9 +23,11 @@ public class PrestashopConnectionTestService : IPrestashopConnectionTestService
         // adres i klucz bez danych wysłanych z formularza biorą się z zapisanej konfiguracji
         PrestashopIntegrationSettingsVm settings = _settingsService.Get();
         // A blank form field falls back to the saved value, so the stored key can be tested
-        // without sending it again.
+        // without sending it again; the saved key only goes to the saved address, never to another.
         string shopUrl = string.IsNullOrWhiteSpace(im.ShopUrl) ? settings.ShopUrl : im.ShopUrl.Trim();
-        string apiKey = string.IsNullOrWhiteSpace(im.ApiKey) ? settings.ApiKey : im.ApiKey.Trim();
+        string apiKey = string.IsNullOrWhiteSpace(im.ApiKey)
+            ? (string.Equals(shopUrl, settings.ShopUrl, StringComparison.OrdinalIgnoreCase) ? settings.ApiKey : "")
+            : im.ApiKey.Trim();
 
         // ApiUrl first holds the raw input, so the form can show it even when validation fails
         // before normalization.

@@ -125,6 +125,13 @@ public class HttpJobTests : IDisposable
             .Content.ReadFromJsonAsync<PrestashopConnectionTestVm>();
         Assert.True(saved.Success);
         Assert.Equal(StandInShop.Name, saved.ShopName);
+
+        // another address gets no saved key, even when it leads to the same shop
+        var elsewhere = await (await client.PostAsJsonAsync(ConnectionTest,
+                new { shopUrl = _shop.Url.Replace("127.0.0.1", "localhost"), apiKey = "" }))
+            .Content.ReadFromJsonAsync<PrestashopConnectionTestVm>();
+        Assert.False(elsewhere.Success);
+        Assert.StartsWith("Podaj klucz API", elsewhere.Message);
     }
 
     [Fact]
