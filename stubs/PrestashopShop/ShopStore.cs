@@ -69,8 +69,8 @@ public class ShopStore
             }
 
             table.Node = node;
-            var record = WithId(table.NextId++, fields);
-            table.Records[(int)record["id"]!] = record;
+            int id = table.NextId++;
+            var record = table.Records[id] = WithId(id, fields);
 
             // Adding an order history moves its order to the history's state, as a shop does.
             if (resource == "order_histories"
@@ -101,10 +101,7 @@ public class ShopStore
             table.Node = node;
             if (merge)
             {
-                foreach (var (name, value) in fields)
-                {
-                    record[name] = value?.DeepClone();
-                }
+                SetFields(record, fields);
             }
             else
             {
@@ -123,9 +120,10 @@ public class ShopStore
         }
     }
 
-    private static JsonObject WithId(int id, JsonObject fields)
+    private static JsonObject WithId(int id, JsonObject fields) => SetFields(new JsonObject { ["id"] = id }, fields);
+
+    private static JsonObject SetFields(JsonObject record, JsonObject fields)
     {
-        var record = new JsonObject { ["id"] = id };
         foreach (var (name, value) in fields)
         {
             record[name] = value?.DeepClone();
