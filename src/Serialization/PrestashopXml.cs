@@ -103,7 +103,7 @@ namespace RalteVex.Prestashop.Serialization
             {
                 string s => s,
                 bool b => b ? "1" : "0",
-                DateTime dt => dt.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
+                DateTime dt => dt.ToString(PrestashopJson.DateTimeFormat, CultureInfo.InvariantCulture),
                 decimal d => d.ToString("0.############", CultureInfo.InvariantCulture),
                 double d => d.ToString("0.############", CultureInfo.InvariantCulture),
                 float f => f.ToString("0.############", CultureInfo.InvariantCulture),

@@ -1,4 +1,5 @@
 using System.Globalization;
+using RalteVex.Prestashop.Serialization;
 
 namespace RalteVex.Prestashop.Services;
 
@@ -168,7 +169,7 @@ public class PrestashopQuery
     {
         string text = value switch
         {
-            DateTime d => d.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture),
+            DateTime d => d.ToString(PrestashopJson.DateTimeFormat, CultureInfo.InvariantCulture),
             bool b => b ? "1" : "0",
             IFormattable f => f.ToString(null, CultureInfo.InvariantCulture),
             _ => value.ToString() ?? ""
