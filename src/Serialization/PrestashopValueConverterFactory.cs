@@ -25,21 +25,21 @@ namespace RalteVex.Prestashop.Serialization
                     t => t == null ? 0 : ParseInt(t),
                     (w, v) => w.WriteNumberValue(v)),
                 [typeof(int?)] = new LenientConverter<int?>(
-                    t => t == null ? (int?)null : ParseInt(t),
+                    t => t == null ? null : ParseInt(t),
                     WriteNullable<int>((w, v) => w.WriteNumberValue(v))),
 
                 [typeof(long)] = new LenientConverter<long>(
                     t => t == null ? 0L : ParseLong(t),
                     (w, v) => w.WriteNumberValue(v)),
                 [typeof(long?)] = new LenientConverter<long?>(
-                    t => t == null ? (long?)null : ParseLong(t),
+                    t => t == null ? null : ParseLong(t),
                     WriteNullable<long>((w, v) => w.WriteNumberValue(v))),
 
                 [typeof(decimal)] = new LenientConverter<decimal>(
                     t => t == null ? 0m : ParseDecimal(t),
                     (w, v) => w.WriteNumberValue(v)),
                 [typeof(decimal?)] = new LenientConverter<decimal?>(
-                    t => t == null ? (decimal?)null : ParseDecimal(t),
+                    t => t == null ? null : ParseDecimal(t),
                     WriteNullable<decimal>((w, v) => w.WriteNumberValue(v))),
 
                 [typeof(double)] = new LenientConverter<double>(
@@ -50,7 +50,7 @@ namespace RalteVex.Prestashop.Serialization
                     t => t != null && ParseBool(t),
                     (w, v) => w.WriteBooleanValue(v)),
                 [typeof(bool?)] = new LenientConverter<bool?>(
-                    t => t == null ? (bool?)null : ParseBool(t),
+                    t => t == null ? null : ParseBool(t),
                     WriteNullable<bool>((w, v) => w.WriteBooleanValue(v))),
 
                 [typeof(DateTime)] = new LenientConverter<DateTime>(

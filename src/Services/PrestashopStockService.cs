@@ -65,7 +65,7 @@ namespace RalteVex.Prestashop.Services
 
             // PATCH zamiast PUT: zapisujemy wyłącznie stan, pozostałych pól rekordu nie ruszamy.
             var query = new PrestashopQuery {ShopId = shopId};
-            var fields = new System.Collections.Generic.Dictionary<string, object>
+            var fields = new Dictionary<string, object>
             {
                 ["quantity"] = quantity
             };
