@@ -231,8 +231,8 @@ public class PrestashopApiClient : IPrestashopApiClient
 
         // Only the shop context is carried over to the follow-up GET; filters, fields or display
         // options from the write query would reshape the record.
-        var retryQuery = new PrestashopQuery { ShopId = query?.ShopId, ShopGroupId = query?.ShopGroupId };
-        return await GetAsync<T>(connection, id.Value, retryQuery, ct);
+        var followUpQuery = new PrestashopQuery { ShopId = query?.ShopId, ShopGroupId = query?.ShopGroupId };
+        return await GetAsync<T>(connection, id.Value, followUpQuery, ct);
     }
 
     // Pojedynczy zasób z odpowiedzi JSON; brak zasobu to null, zepsuty JSON to nieoczekiwana odpowiedź.
