@@ -65,7 +65,7 @@ public static class PrestashopApiUrl
         return result;
     }
 
-    /// <summary>Pierwiastek webservice: „{sklep}/api" - identyfikatory ressource dopisuje się do niego.</summary>
+    /// <summary>Adres główny webservice: „{sklep}/api" - identyfikatory zasobów dopisuje się do niego.</summary>
     public static string ApiRoot(string normalizedShopUrl)
     {
         return normalizedShopUrl + "/api";
@@ -88,7 +88,7 @@ public static class PrestashopApiUrl
         }
 
         // sklep bywa podawany z ukośnikiem albo z "/api" na końcu -
-        // oba są ucinane, żeby nie trafić między identyfikatory ressource
+        // oba są ucinane, żeby nie trafić między identyfikatory zasobów
         string path = uri.GetLeftPart(UriPartial.Path).TrimEnd('/');
         if (path.EndsWith("/api", StringComparison.OrdinalIgnoreCase))
         {
